@@ -14,5 +14,13 @@ namespace HeroesVLobby.LobbyWindow
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The selected edition is already written to the store, so the command reads the new one.
+        /// </summary>
+        private void GameVersions_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((LobbyWindowStore)DataContext).GameVersionChangedCommand.Execute(null);
+        }
     }
 }

@@ -1,4 +1,3 @@
-using DraftModels.Enums;
 using Enums;
 using HeroesVLobby.Configs;
 using HeroesVLobby.Dialog;

@@ -1,9 +1,7 @@
 using Grpc.Core;
 using HeroesVLobby.Enums;
-using HeroesVLobby.ExchangerServiceClients;
 using HeroesVLobby.IoC;
 using HeroesVLobby.Wrappers;
-using HOMM5Service;
 
 namespace HeroesVLobby.Managers;
 

@@ -77,8 +77,11 @@ namespace HeroesVLobby.Settings
 
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var selectedItem = (GameVersion)(sender as ComboBox).SelectedItem;
-            ChangeMode(selectedItem);
+            // A saved version missing from the list leaves no item selected after a rollback.
+            if ((sender as ComboBox).SelectedItem is GameVersion selectedItem)
+            {
+                ChangeMode(selectedItem);
+            }
         }
     }
 }   

@@ -4,7 +4,6 @@ using DraftModels;
 using Enums;
 using HeroesVLobby.Managers;
 using HeroesVLobby.Wrappers;
-using Wrappers;
 
 namespace HeroesVLobby.GameWindow.DraftPages.Bargaining
 {

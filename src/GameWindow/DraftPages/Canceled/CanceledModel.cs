@@ -1,5 +1,4 @@
 using DraftModels;
-using Wrappers;
 
 namespace HeroesVLobby.GameWindow.DraftPages.Canceled
 {

@@ -2,7 +2,6 @@ using DraftModels;
 using Enums;
 using HeroesVLobby.Extensions;
 using HeroesVLobby.Wrappers;
-using Wrappers;
 
 namespace HeroesVLobby.GameWindow.DraftPages.DraftVote
 {

@@ -1,6 +1,5 @@
 using DraftModels;
 using HeroesVLobby.Wrappers;
-using Wrappers;
 
 namespace HeroesVLobby.GameWindow.DraftPages.InProgress
 {

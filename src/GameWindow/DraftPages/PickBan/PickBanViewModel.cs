@@ -3,7 +3,6 @@ using Enums;
 using HeroesVLobby.Managers;
 using HeroesVLobby.Wrappers;
 using System.Collections.Generic;
-using Wrappers;
 
 namespace HeroesVLobby.GameWindow.DraftPages.PickBan
 {

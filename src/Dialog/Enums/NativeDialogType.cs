@@ -1,0 +1,9 @@
+namespace HeroesVLobby.Dialog.Enums
+{
+    public enum NativeDialogType
+    {
+        Warn,
+        Error,
+        Info
+    }
+}

@@ -1,0 +1,7 @@
+namespace HeroesVLobby.Enums
+{
+    public enum DefaultModType
+    {
+        CombatUi219
+    }
+}

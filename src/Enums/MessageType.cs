@@ -1,0 +1,11 @@
+namespace HeroesVLobby.Enums
+{
+    public enum MessageType
+    {
+        FirstPlayer,
+        SecondPlayer,
+        ThirdPlayer,
+        FourthPlayer,
+        SystemMessage
+    }
+}

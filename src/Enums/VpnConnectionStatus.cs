@@ -1,0 +1,11 @@
+namespace HeroesVLobby.Enums
+{
+    public enum VpnConnectionStatus
+    {
+        Disconnected,
+        Connecting,
+        Connected,
+        ConnectionError,
+        IsNotConfigured
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace HeroesVLobby.Сmd
+{
+    public interface ICertificateInstaller
+    {
+        Task<bool> InstallCertificate(string certificateStoreName, string fileName);
+
+        void DeleteCertificate(string certificateStoreName, string certificateName);
+    }
+}

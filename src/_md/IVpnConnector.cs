@@ -1,0 +1,17 @@
+using System.Threading.Tasks;
+
+namespace HeroesVLobby.Сmd
+{
+    public interface IVpnConnector
+    {
+        Task Connect(string vpnConnectionName);
+
+        Task Disconnect(string vpnConnectionName);
+
+        Task<bool> Configure(string vpnConnectionName);
+
+        void StopWindowsService();
+
+        Task<bool> IsConnected(string vpnConnectionName);
+    }
+}
