@@ -11,7 +11,7 @@ namespace HeroesVLobby.Extensions
             string[] suffix = { "B", "KB", "MB", "GB", "TB" };
             var i = 0;
             var dblSByte = (float)value;
-            while ((value / 1024) != 0 && i < suffix.Length)
+            while ((value / 1024) != 0 && i < suffix.Length - 1)
             {
                 i++;
                 value /= 1024;
