@@ -24,7 +24,11 @@ public class BinsServiceImpl(IConfiguration configuration, IWebHostEnvironment e
 {
     private record BinFile(FileType Type, long Version, GameVersion GameVersion, string FileName, string DisplayVersion, string Url);
 
-    private static readonly JsonSerializerOptions options = new() { Converters = { new JsonStringEnumConverter() } };
+    private static readonly JsonSerializerOptions options = new()
+    {
+        Converters = { new JsonStringEnumConverter() },
+        ReadCommentHandling = JsonCommentHandling.Skip,
+    };
 
     public override async Task<BinVersions> GetBinVersions(Empty request, ServerCallContext context)
     {
