@@ -4,6 +4,7 @@ using HeroesVLobby.Managers;
 using HeroesVLobby.Sidebar;
 using HeroesVLobby.Sidebar.SideBarElements;
 using HeroesVLobby.Wrappers;
+using System;
 using System.Windows;
 using System.Windows.Input;
 
@@ -54,6 +55,14 @@ namespace HeroesVLobby
         private void HideWindowClick(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState.Minimized;
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            // The title bar's close button and Alt+F4 close only the window, so the application is
+            // ended here as well.
+            Application.Current.Shutdown();
         }
     }
 

@@ -20,7 +20,8 @@ namespace HeroesVLobby.LobbyWindow
         /// </summary>
         private void GameVersions_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ((LobbyWindowStore)DataContext).GameVersionChangedCommand.Execute(null);
+            if (DataContext is LobbyWindowStore store && e.AddedItems.Count > 0)
+                store.GameVersionChangedCommand.Execute(null);
         }
     }
 }
