@@ -114,7 +114,7 @@ public class Lobby
                 UserName = user.Name,
                 IsGameInitialized = user.Search != null || user.Game != null,
             };
-            state.OnlineUsers.AddRange(Online().Select(e => new OnlineUserModel { Id = e.Id, UserName = e.Name, Status = e.Status }));
+            state.OnlineUsers.AddRange(Online().Union(new[] { user }).Select(e => new OnlineUserModel { Id = e.Id, UserName = e.Name, Status = e.Status }));
             return state;
         }
     }
@@ -193,6 +193,7 @@ public class Lobby
         else
         {
             Broadcast(new ResponseMessage { UserConnectedMessage = new UserInfo { Id = user.Id, UserName = user.Name } }, user);
+            SendStatus(user);
         }
 
         if (user.Game != null)
@@ -273,13 +274,15 @@ public class Lobby
 
     /// <summary>
     /// The other player gets the game in Canceled; both are back in the lobby. Leaving when not in a
-    /// game does nothing, so the other player can leave a canceled game too.
+    /// game ends the search, so the other player can leave a canceled game too.
     /// </summary>
     private void LeaveGame(User user)
     {
         var game = user.Game;
         if (game == null)
         {
+            user.Search = null;
+            SendStatus(user);
             return;
         }
 
