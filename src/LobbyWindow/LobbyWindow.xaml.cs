@@ -21,7 +21,9 @@ namespace HeroesVLobby.LobbyWindow
         private void GameVersions_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (DataContext is LobbyWindowStore store && e.AddedItems.Count > 0)
+            {
                 store.GameVersionChangedCommand.Execute(null);
+            }
         }
     }
 }
