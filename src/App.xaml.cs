@@ -56,7 +56,11 @@ namespace HeroesVLobby
                 var grpcManager = new GrpcConnectionManager(Application.Current.Dispatcher);
                 KernelHelper.Bind(grpcManager);
 
-                await SelfUpdate();
+                // A restart shuts this process down, so startup goes no further.
+                if (await SelfUpdate())
+                {
+                    return;
+                }
                 
                 ConfigValidator.ValidateConfig();
 
@@ -128,11 +132,11 @@ namespace HeroesVLobby
             Application.Current.Shutdown();
         }
 
-        async Task SelfUpdate()
+        async Task<bool> SelfUpdate()
         {
             if(KernelHelper.AppConfig.IsUpdateDisabled)
             {
-                return;
+                return false;
             }
 
             var viewModel = new UpdateViewModel();
@@ -148,6 +152,8 @@ namespace HeroesVLobby
             {
                 Restart();
             }
+
+            return restart;
         }
 
         private void CheckForRunningInstances()

@@ -83,13 +83,13 @@ public class GameWindowStore : IGameWindowUpdater
     public readonly PreBargainingModel PreBargainingModel = new();
     
     /// <summary>
-    /// Chooses the page model for a server state; returns null for a status this client does not
-    /// handle, so the caller keeps the current view. Entering ModeSelection also clears the chat,
-    /// as a new match begins.
+    /// Chooses the page model for a server state; returns null for a missing state or a status
+    /// this client does not handle, so the caller keeps the current view. Entering ModeSelection
+    /// also clears the chat, as a new match begins.
     /// </summary>
     private IGameWindowUpdater GetGameWindowUpdater(DraftModels.GameState gameState)
     {
-        switch (gameState.Status)
+        switch (gameState?.Status)
         {
             case GameStatus.ModeSelection:
                 ChatItems.Clear();
@@ -224,6 +224,7 @@ public class GameWindowStore : IGameWindowUpdater
             });
             PickBanViewModel.IsFirstUserCastlesEnabled.Value = false;
             PickBanViewModel.IsSecondUserCastlesEnabled.Value = false;
+            PickBanViewModel.IsBanButtonEnabled.Value = false;
         }, _ => PickBanViewModel.IsBanButtonEnabled.Value);
         
         PickBanViewModel.PickCommand = new RelayCommand(e =>
@@ -343,13 +344,13 @@ public class GameWindowStore : IGameWindowUpdater
         }
         // The default map is shown as no map version.
         MapVersion.Value = gameState?.MapVersion == global::Enums.MapVersion.Default ? null : gameState?.MapVersion;
-        // A zero start gold hides the bonus label; otherwise it reads, for example, "Бонус золота:
-        // 500".
-        FirstUserGold.Value = gameState?.FirstUser?.StartGold == 0 ? null : $"Бонус золота: {gameState?.FirstUser?.StartGold}";
+        // A missing or zero start gold hides the bonus label; otherwise it reads, for example,
+        // "Бонус золота: 500".
+        FirstUserGold.Value = gameState?.FirstUser?.StartGold is null or 0 ? null : $"Бонус золота: {gameState?.FirstUser?.StartGold}";
         FirstUserId = gameState?.FirstUser?.UserId;
         SecondUserCastle.Value = gameState?.SecondUser?.CastleType;
         SecondUserName.Value = gameState?.SecondUser?.UserName;
-        SecondUserGold.Value = gameState?.SecondUser?.StartGold == 0 ? null : $"Бонус золота: {gameState?.SecondUser?.StartGold}";
+        SecondUserGold.Value = gameState?.SecondUser?.StartGold is null or 0 ? null : $"Бонус золота: {gameState?.SecondUser?.StartGold}";
         SecondUserId = gameState?.SecondUser?.UserId;
         ThirdUserName.Value = gameState?.ThirdUser?.UserName;
         ThirdUserId = gameState?.ThirdUser?.UserId;
@@ -383,8 +384,8 @@ public class GameWindowStore : IGameWindowUpdater
                     break;
             }
         }
-        // For an unknown status the previous page stays visible, though the shared fields above
-        // have already been updated.
+        // For a missing state or an unknown status the previous page stays visible, though the
+        // shared fields above have already been updated.
         if (gameWindowUpdater == null)
         {
             return;

@@ -184,8 +184,9 @@ public static class FilesHelper
     }
 
     /// <summary>
-    /// Returns immediately; the process is started on a background task. Disposing the Process
-    /// object releases only the handle, and the started program keeps running.
+    /// Returns immediately; the process is started on a background task, and a failed start is
+    /// shown as an error. Disposing the Process object releases only the handle, and the started
+    /// program keeps running.
     /// </summary>
     public static void Execute(string fileName, string? workingDirectory = default)
     {
@@ -202,7 +203,15 @@ public static class FilesHelper
             {
                 StartInfo = processInfo
             };
-            process.Start();
+            try
+            {
+                process.Start();
+            }
+            catch (Exception e)
+            {
+                // The dialog is a window, so it is shown on the UI thread.
+                System.Windows.Application.Current.Dispatcher.Invoke(() => DialogManager.Error(e.Message, NativeDialogButtons.Accept));
+            }
         }, TaskCreationOptions.DenyChildAttach);
     }
 
@@ -242,7 +251,7 @@ public static class FilesHelper
     {
         Execute(PathHelper.AshaClientExe, PathHelper.AshaClientDirectory);
         // Opens the page with the shell's default handler.
-        Process.Start("explorer", "https://asha-heroes.ru/about-asha");
+        Process.Start("explorer", "https://asha-heroes.ru/about-asha")?.Dispose();
     }
 
     public static void StartTeMapsGenerator()

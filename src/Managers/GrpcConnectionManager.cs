@@ -31,6 +31,7 @@ namespace HeroesVLobby.Managers
 
         private AsyncDuplexStreamingCall<RequestMessage, ResponseMessage> streamingCall;
         private CancellationTokenSource cancellationTokenSource;
+        private Task pendingWrite = Task.CompletedTask;
 
         public GrpcConnectionManager(Dispatcher dispatcher)
         {
@@ -88,11 +89,13 @@ namespace HeroesVLobby.Managers
 
         /// <summary>
         /// The write is not awaited, so a failed write does not surface here; it throws if called
-        /// before Connect or after Disconnect, when streamingCall is null.
+        /// before Connect or after Disconnect, when streamingCall is null. Writes are chained, as
+        /// gRPC allows one pending write at a time.
         /// </summary>
         public void WriteMessage(RequestMessage requestMessage)
         {
-            streamingCall.RequestStream.WriteAsync(requestMessage);
+            var requestStream = streamingCall.RequestStream;
+            pendingWrite = pendingWrite.ContinueWith(_ => requestStream.WriteAsync(requestMessage), TaskScheduler.Default).Unwrap();
         }
 
         private async Task RefreshConnectionInformation()
@@ -135,9 +138,9 @@ namespace HeroesVLobby.Managers
                     // Current may have moved on.
                     var currentMessage = streamingCall.ResponseStream.Current;
 
-                    // Awaiting the dispatcher operation keeps messages applied in arrival order,
-                    // one per loop pass.
-                    await dispatcher.BeginInvoke(async () =>
+                    // Awaiting the handler's own task keeps messages applied in arrival order,
+                    // one per loop pass, and lets its errors reach the catches below.
+                    await await dispatcher.InvokeAsync(async () =>
                     {
                         switch (currentMessage.MessageCase)
                         {
@@ -199,6 +202,13 @@ namespace HeroesVLobby.Managers
                                 break;
                         }
                     });
+                }
+
+                // The server ended the stream itself, so a new one is opened unless this reader
+                // was cancelled.
+                if (!cancellationToken.IsCancellationRequested)
+                {
+                    await Task.Factory.StartNew(Reconnect, TaskCreationOptions.LongRunning);
                 }
             }
             catch (RpcException rpcException)

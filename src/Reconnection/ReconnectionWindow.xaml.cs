@@ -23,8 +23,13 @@ namespace HeroesVLobby.Reconnection
 
         private void OnMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            // DragMove throws if the left button is not pressed, so other buttons do not drag.
+            if (e.LeftButton != System.Windows.Input.MouseButtonState.Pressed)
+            {
+                return;
+            }
+
             IsMouseDown = true;
-            // Throws unless the left button is down; the flag would then stay true.
             DragMove();
             IsMouseDown = false;
         }

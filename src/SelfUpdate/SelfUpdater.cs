@@ -25,7 +25,7 @@ internal static class SelfUpdater
 
     public static async Task<bool> Exec(UpdateViewModel vm)
     {
-        var webClient = new WebClient();
+        using var webClient = new WebClient();
         ServicePointManager.ServerCertificateValidationCallback = (_, certificate, chain, errors) => errors == SslPolicyErrors.None;
         webClient.DownloadProgressChanged += (_, args) =>
         {
@@ -70,7 +70,10 @@ internal static class SelfUpdater
             catch (Exception e)
             {
                 DialogManager.Error("Fatal error", $"Ошибка при обновлении клиента: {e.Message}", NativeDialogButtons.Accept);
-                Directory.Delete(PathHelper.GetClientPathFor("temp"), true);
+                if (Directory.Exists(PathHelper.GetClientPathFor("temp")))
+                {
+                    Directory.Delete(PathHelper.GetClientPathFor("temp"), true);
+                }
 
                 return false;
             }
@@ -175,7 +178,10 @@ internal static class SelfUpdater
         catch (Exception e)
         {
             DialogManager.Error("Ошибка во время распаковки", e.Message, NativeDialogButtons.Accept);
-            Directory.Delete(directory, true);
+            if (Directory.Exists(directory))
+            {
+                Directory.Delete(directory, true);
+            }
             return false;
         }
     }

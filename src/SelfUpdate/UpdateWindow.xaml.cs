@@ -24,9 +24,14 @@ namespace HeroesVLobby.SelfUpdate
 
         private void OnMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            // DragMove throws if the left button is not pressed, so other buttons do not drag.
+            if (e.LeftButton != System.Windows.Input.MouseButtonState.Pressed)
+            {
+                return;
+            }
+
             IsMouseDown = true;
-            // DragMove blocks until the mouse button is released and throws if the left button is
-            // not pressed, so a right click here would skip the reset below.
+            // DragMove blocks until the mouse button is released.
             DragMove();
             IsMouseDown = false;
         }

@@ -10,7 +10,7 @@ namespace HeroesVLobby.Сmd
 {
     /// <summary>
     /// Drives the VPN client's command tool through its stdin. The cmd field stays null until the
-    /// first Connect, and Configure clears it again when done.
+    /// first Connect, and Configure ends the tool and clears it again when done.
     /// </summary>
     public class VpnConnector : IVpnConnector
     {
@@ -49,7 +49,7 @@ namespace HeroesVLobby.Сmd
 
         /// <summary>
         /// Starts the service, connects and polls for up to 60 s. It then ends the manager, stops
-        /// the service and drops the tool, so the next Connect starts everything afresh.
+        /// the service and ends the tool, so the next Connect starts everything afresh.
         /// </summary>
         public async Task<bool> Configure(string vpnConnectionName)
         {
@@ -111,9 +111,10 @@ namespace HeroesVLobby.Сmd
                 result = await IsConnected(vpnConnectionName);
             }
 
-            // The service is stopped and the tool handle cleared whatever the result.
+            // The service is stopped and the tool ended and cleared whatever the result.
             StopWindowsService();
 
+            cmd.Kill();
             cmd = null;
 
             return result;
@@ -132,6 +133,8 @@ namespace HeroesVLobby.Сmd
 
         async Task InitializeVpnCmd()
         {
+            // A tool an earlier Connect started is ended before it is replaced.
+            cmd?.Kill();
             cmd = new Process();
             cmd.StartInfo.FileName = PathHelper.VpnCmdExe;
             cmd.StartInfo.RedirectStandardInput = true;
