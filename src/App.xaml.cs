@@ -46,7 +46,7 @@ namespace HeroesVLobby
                 // start. A successful one is saved at once.
                 if (!binConfig.IsCertificateInstalled)
                 {
-                    if (await KernelHelper.Get<Сmd.ICertificateInstaller>().InstallCertificate("Root", "rootCA.crt"))
+                    if (await KernelHelper.Get<Cmd.ICertificateInstaller>().InstallCertificate("Root", "rootCA.crt"))
                     {
                         binConfig.IsCertificateInstalled = true;
                         KernelHelper.SaveBinConfig();

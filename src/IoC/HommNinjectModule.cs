@@ -11,7 +11,7 @@ using HeroesVLobby.Reconnection;
 using HeroesVLobby.Sidebar.SideBarElements;
 using HeroesVLobby.Settings;
 using HeroesVLobby.SelfUpdate;
-using HeroesVLobby.Сmd;
+using HeroesVLobby.Cmd;
 using LobbyServiceContracts;
 using Ninject.Modules;
 using System.IO;

@@ -1,6 +1,6 @@
 using HeroesVLobby.Enums;
 using HeroesVLobby.IoC;
-using HeroesVLobby.Сmd;
+using HeroesVLobby.Cmd;
 using Serilog;
 using System;
 using System.Threading;

@@ -12,7 +12,7 @@ using HeroesVLobby.Dialog.Enums;
 using HeroesVLobby.Extensions;
 using HeroesVLobby.Helpers;
 using HeroesVLobby.IoC;
-using HeroesVLobby.Сmd;
+using HeroesVLobby.Cmd;
 using static BinsServiceContracts.BinsService;
 using DirectoryInfo = System.IO.DirectoryInfo;
 using File = System.IO.File;

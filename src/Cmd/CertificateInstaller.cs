@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 
 
-namespace HeroesVLobby.Сmd
+namespace HeroesVLobby.Cmd
 {
     public class CertificateInstaller : ICertificateInstaller
     {

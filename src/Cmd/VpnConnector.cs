@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace HeroesVLobby.Сmd
+namespace HeroesVLobby.Cmd
 {
     /// <summary>
     /// Drives the VPN client's command tool through its stdin. The cmd field stays null until the

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace HeroesVLobby.Сmd
+namespace HeroesVLobby.Cmd
 {
     public interface IVpnConnector
     {
