@@ -90,7 +90,7 @@ namespace HeroesVLobby.IoC
             Bind<SettingsTab>().ToSelf().InSingletonScope();
             Bind<LobbyTab>().ToSelf().InSingletonScope();
             Bind<GameTab>().ToSelf().InSingletonScope();
-            Bind<SkeelWheelTab>().ToSelf().InSingletonScope();
+            Bind<SkillWheelTab>().ToSelf().InSingletonScope();
 
 
         }

@@ -14,7 +14,7 @@ namespace HeroesVLobby.Sidebar
             KernelHelper.Get<LobbyTab>(),
             KernelHelper.Get<GameTab>(),
             KernelHelper.Get<SettingsTab>(),
-            KernelHelper.Get<SkeelWheelTab>()
+            KernelHelper.Get<SkillWheelTab>()
         };
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace HeroesVLobby.Sidebar.SideBarElements
 {
-    class SkeelWheelTab : ISideBarElement
+    class SkillWheelTab : ISideBarElement
     {
         public ImageSource Icon => Resources.Icon("IconBuild");
         public string Text => "Колесо умений";
