@@ -64,13 +64,13 @@ namespace HeroesVLobby.Cmd
             await InitializeVpnCmd();
             await Connect(vpnConnectionName);
 
-            var token = new CancellationTokenSource();
+            var tokenSource = new CancellationTokenSource();
 
             Func<Task<bool>> checkConnection = async () =>
             {
                 // Polls back to back with no delay until connected or cancelled. Each IsConnected
                 // call can itself wait up to 10 s per output line.
-                while (token.IsCancellationRequested == false)
+                while (tokenSource.IsCancellationRequested == false)
                 {
                     if (await IsConnected(vpnConnectionName))
                     {
@@ -83,12 +83,12 @@ namespace HeroesVLobby.Cmd
 
             // StartNew with an async lambda yields a Task<Task<bool>>. Awaiting it once gives the
             // inner polling task.
-            var chechConnectionTask = await Task.Factory.StartNew(checkConnection, token.Token);
+            var checkConnectionTask = await Task.Factory.StartNew(checkConnection, tokenSource.Token);
             // The timeout shares the token, so the later Cancel ends both the delay and the
             // polling loop.
-            var timeoutTask = Task.Delay(TimeSpan.FromSeconds(60), token.Token);
+            var timeoutTask = Task.Delay(TimeSpan.FromSeconds(60), tokenSource.Token);
 
-            await Task.WhenAny(chechConnectionTask, timeoutTask);
+            await Task.WhenAny(checkConnectionTask, timeoutTask);
 
             command = $"taskkill /F /IM vpncmgr_x64.exe";
             Log.Information("PWS input: " + command);
@@ -96,15 +96,15 @@ namespace HeroesVLobby.Cmd
 
             pws.Close();
 
-            token.Cancel();
+            tokenSource.Cancel();
 
             bool result;
 
             // If polling finished, its answer is used; otherwise the connection is checked once
             // more after the timeout.
-            if (chechConnectionTask.IsCompleted)
+            if (checkConnectionTask.IsCompleted)
             {
-                result = chechConnectionTask.Result;
+                result = checkConnectionTask.Result;
             }
             else
             {

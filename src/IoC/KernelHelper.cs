@@ -58,7 +58,7 @@ namespace HeroesVLobby.IoC
             File.WriteAllText("userSettings.json", json);
         }
 
-        public static void ChangeMainWindowVied(object view)
+        public static void ChangeMainWindowView(object view)
         {
             var store = kernel.Get<MainWindowStore>();
             store.CurrentView.Value = view;

@@ -214,7 +214,7 @@ namespace HeroesVLobby.LobbyWindow
                 UserName = lobbyChatItem.Name,
                 Color = lobbyChatItem.UserId == ConnectionInformation.Id ? new SolidColorBrush(Colors.SkyBlue) : new SolidColorBrush(Colors.WhiteSmoke)
             };
-            void AddToRequestType()
+            void AddToChatRoom()
             {
                 // Editions without their own room, such as None, Lea, Unknown and Classic, fall
                 // through to the general room.
@@ -240,7 +240,7 @@ namespace HeroesVLobby.LobbyWindow
                         break;
                 }
             }
-            AddToRequestType();
+            AddToChatRoom();
         }
 
         public void AddConnectedUser(OnlineUserModel onlineUserModel)

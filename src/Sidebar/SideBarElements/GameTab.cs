@@ -19,7 +19,7 @@ namespace HeroesVLobby.Sidebar.SideBarElements
         {
             var window = IoC.KernelHelper.Get<GameWindowStore>();
 
-            IoC.KernelHelper.ChangeMainWindowVied(window);
+            IoC.KernelHelper.ChangeMainWindowView(window);
         }
     }
 }

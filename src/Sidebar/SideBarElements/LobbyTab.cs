@@ -22,7 +22,7 @@ namespace HeroesVLobby.Sidebar.SideBarElements
 
         public void ExecuteOnClick()
         {
-            KernelHelper.ChangeMainWindowVied(KernelHelper.Get<LobbyWindowStore>());
+            KernelHelper.ChangeMainWindowView(KernelHelper.Get<LobbyWindowStore>());
         }
     }
 }

@@ -21,7 +21,7 @@ namespace HeroesVLobby.Sidebar.SideBarElements
 
         public void ExecuteOnClick()
         {
-            KernelHelper.ChangeMainWindowVied(KernelHelper.Get<SettingsWindowStore>());
+            KernelHelper.ChangeMainWindowView(KernelHelper.Get<SettingsWindowStore>());
         }
     }
 }
