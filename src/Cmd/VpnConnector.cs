@@ -90,7 +90,7 @@ namespace HeroesVLobby.Cmd
 
             await Task.WhenAny(checkConnectionTask, timeoutTask);
 
-            command = $"taskkill /F /IM vpncmgr_x64.exe";
+            command = $"taskkill /F /IM {PathHelper.VpnManagerName}";
             Log.Information("PWS input: " + command);
             await pws.StandardInput.WriteLineAsync(command);
 

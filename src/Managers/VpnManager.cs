@@ -21,7 +21,7 @@ namespace HeroesVLobby.Managers
         /// </summary>
         private readonly SemaphoreSlim semaphoreSlim = new(1);
 
-        private readonly string connectionName = "Heroes_V_Lobby_Server";
+        private readonly string connectionName = VpnConnector.UniverseConnectionName;
         private CancellationTokenSource cancellationTokenSource;
 
         public VpnManager(IVpnConnector vpnConnector)

@@ -156,7 +156,7 @@ internal static class SelfUpdater
         }
 
         vm.State.Value = "Идёт настройка VPN клиента.";
-        binConfig.IsVpnConfigured = await KernelHelper.Get<IVpnConnector>().Configure("Heroes_V_Lobby_Server");
+        binConfig.IsVpnConfigured = await KernelHelper.Get<IVpnConnector>().Configure(VpnConnector.UniverseConnectionName);
         binConfig.VpnConfigurationCounter++;
         KernelHelper.SaveBinConfig();
 
