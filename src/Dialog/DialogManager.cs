@@ -24,22 +24,19 @@ namespace HeroesVLobby.Dialog
 		public static NativeDialogResult Warn(string title, string description, NativeDialogButtons buttons = NativeDialogButtons.Accept)
 		{
 			var dialog = factory.CreateDialog(NativeDialogType.Warn, title, description, buttons);
-			var result = dialog.DialogResult();
-			return result;
+			return dialog.DialogResult();
 		}
 
 		public static NativeDialogResult Info(string title, string description, NativeDialogButtons buttons = NativeDialogButtons.Accept)
 		{
 			var dialog = factory.CreateDialog(NativeDialogType.Info, title, description, buttons);
-			var result = dialog.DialogResult();
-			return result;
+			return dialog.DialogResult();
 		}
 
 		public static NativeDialogResult Error(string title, string description, NativeDialogButtons buttons = NativeDialogButtons.Accept)
 		{
 			var dialog = factory.CreateDialog(NativeDialogType.Error, title, description, buttons);
-			var result = dialog.DialogResult();
-			return result;
+			return dialog.DialogResult();
 		}
 
 		/// <summary>
@@ -48,8 +45,7 @@ namespace HeroesVLobby.Dialog
 		public static NativeDialogResult Error(string description, NativeDialogButtons buttons = NativeDialogButtons.Accept)
 		{
 			var dialog = factory.CreateDialog(NativeDialogType.Error, "Произошла ошибка", description, buttons);
-			var result = dialog.DialogResult();
-			return result;
+			return dialog.DialogResult();
 		}
 	}
 }

@@ -145,8 +145,7 @@ namespace HeroesVLobby.Managers
                         switch (currentMessage.MessageCase)
                         {
                             case MessageOneofCase.GameChatItem:
-                                var gameChatItemModel = currentMessage.GameChatItem;
-                                KernelHelper.Get<GameWindowStore>().ChatItems.Add(gameChatItemModel.ToChatItemModel());
+                                KernelHelper.Get<GameWindowStore>().ChatItems.Add(currentMessage.GameChatItem.ToChatItemModel());
                                 break;
 
                             case MessageOneofCase.ReconnectMessage:

@@ -160,7 +160,7 @@ internal static class SelfUpdater
         binConfig.VpnConfigurationCounter++;
         KernelHelper.SaveBinConfig();
 
-        return isModInstalled = binConfig.VpnConfigurationCounter < vpnConfigurationTryLimit || binConfig.IsVpnConfigured;
+        return binConfig.VpnConfigurationCounter < vpnConfigurationTryLimit || binConfig.IsVpnConfigured;
     }
 
     private static bool ExtractZip(BinInfo localBin, string directory)

@@ -17,9 +17,7 @@ namespace HeroesVLobby.Sidebar.SideBarElements
 
         public void ExecuteOnClick()
         {
-            var window = IoC.KernelHelper.Get<GameWindowStore>();
-
-            IoC.KernelHelper.ChangeMainWindowView(window);
+            IoC.KernelHelper.ChangeMainWindowView(IoC.KernelHelper.Get<GameWindowStore>());
         }
     }
 }
